@@ -269,9 +269,10 @@ public class GameTests
 		Assert.Equal(640 - 49.152f / 2, marker.x, 3);
 		Assert.Equal(360 - 49.152f, marker.y, 3);
 		Assert.Equal(49.152f, marker.height, 3);
-		Player.transform.rotation = Quaternion.AngleAxis(180, Vector3.up);
+		// side on, the targets are in the camera's view but not within 60 degrees of the heading
+		Player.transform.rotation = Quaternion.AngleAxis(90, Vector3.up);
 		Engine.Frame();
-		Assert.Single(Engine.drawn);
+		Assert.Empty(Engine.drawn);
 	}
 	
 	[Fact]
