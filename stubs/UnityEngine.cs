@@ -484,11 +484,12 @@ namespace UnityEngine
 		static void Touch()
 		{
 			List<Collider> colliders = Active<Collider>();
+			bool[] moving = colliders.Select(c => c.GetComponent<Rigidbody>() != null).ToArray();
 			HashSet<(Collider, Collider)> overlapping = new HashSet<(Collider, Collider)>();
 			for(int i = 0; i < colliders.Count; i++) {
 				for(int j = i + 1; j < colliders.Count; j++) {
 					Collider a = colliders[i], b = colliders[j];
-					if((a.GetComponent<Rigidbody>() == null && b.GetComponent<Rigidbody>() == null) || Vector3.Distance(a.transform.position, b.transform.position) >= a.radius + b.radius)
+					if((!moving[i] && !moving[j]) || Vector3.Distance(a.transform.position, b.transform.position) >= a.radius + b.radius)
 						continue;
 					overlapping.Add((a, b));
 					if(touching.Contains((a, b)))
