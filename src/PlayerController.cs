@@ -405,8 +405,8 @@ public class PlayerController : MonoBehaviour
 	
 	public void quitNoButtonPress()
 	{
-		// Restores scaled time when the exit prompt is dismissed.
-		Time.timeScale = 1;
+		// Dismissing the exit prompt resumes the game that the pause stopped.
+		FadeOutScreen();
 		exitWin.SetActive(false);
 	}
 	

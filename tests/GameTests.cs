@@ -288,7 +288,7 @@ public class GameTests
 		Tap("ShowExit");
 		Assert.True(Find("ExitWin").activeSelf);
 		Tap("quitNoButtonPress");
-		Assert.Equal((1f, false), (Time.timeScale, Find("ExitWin").activeSelf));
+		Assert.Equal((1f, false, true, true, 0f), (Time.timeScale, Find("ExitWin").activeSelf, Find("Stick").activeSelf, Find("Controls").activeSelf, Find("Fade").GetComponent<Renderer>().material.color.a));
 		Tap("OnPlayerVoice");
 		Assert.Contains("sound voice", Out);
 		Tap("NextLevel");
