@@ -141,7 +141,6 @@ public class PlayerController : MonoBehaviour
 
 		str = myTouchController.GetAxis("Horizontal");
 		spd = myTouchController.GetAxis("Vertical");
-		KeyboardInput();
 		if(runFlag)
 		{	 
 			if(currRunSeconds > 0)
@@ -190,6 +189,10 @@ public class PlayerController : MonoBehaviour
 	
 	void Update()
 	{
+		// GetKeyDown holds for one frame only, so keys are read once a frame; as before, not while
+		// time is stopped or after the level ends.
+		if(Time.timeScale > 0 && GameGlobalInfo.GlobalInfo.gameState!=GameGlobalInfo.GlobalInfo.enumGameState.LevelEnd)
+			KeyboardInput();
 		// A Block_R within 2 units to the right pushes the player back at 3 units per second and
 		// skips the rest of Update, including turning, even after the level ends.
 		if( Physics.Raycast( this.transform.position, this.transform.TransformDirection(             1,0f,0f), out hit, 2f)) {

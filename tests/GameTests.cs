@@ -151,7 +151,8 @@ public class GameTests
 		// off the level's line of people, so that no catch ends the level
 		Player.transform.position = new Vector3(-500, 0, 0);
 		Engine.keys.Add(KeyCode.UpArrow);
-		Frames(1);
+		// read in that frame's Update, the run moves the body from the next physics step
+		Frames(2);
 		Rigidbody body = Player.GetComponent<Rigidbody>();
 		Assert.Equal((3500f, 7f), (body.velocity.z, Player.playerAnimation["PlayerWalk"].speed));
 		Frames(33);
