@@ -43,7 +43,7 @@ public class KillScript : MonoBehaviour
 	void Update () {
 		// Failure waits until the walk animation is playing, so a bar that empties mid-eat or
 		// mid-jump ends the level only once the player is walking again.
-		if(timeSlider.value <= 0f && GameGlobalInfo.GlobalInfo.gameState==GameGlobalInfo.GlobalInfo.enumGameState.Ingame && playerCtl.playerAnimation.GetComponent<Animation>().IsPlaying("PlayerWalk"))
+		if(timeSlider.value <= 0f && GameGlobalInfo.GlobalInfo.gameState==GameGlobalInfo.GlobalInfo.enumGameState.Ingame && playerCtl.playerAnimation.IsPlaying("PlayerWalk"))
 		{
 			StartCoroutine("Failed");
 			return;

@@ -93,8 +93,8 @@ public class PlayerController : MonoBehaviour
 		if(GameGlobalInfo.GlobalInfo.selLevelNo == 0) {
 			swimmanScorePos.transform.position = scorePos1.position;
 			boatmanScorePos.transform.position = scorePos2.position;
-			swimmanScorePos.gameObject.SetActive(true);
-			boatmanScorePos.gameObject.SetActive(true);
+			swimmanScorePos.SetActive(true);
+			boatmanScorePos.SetActive(true);
 			swimmanScore.text =  GameGlobalInfo.GlobalInfo.swimmanKills[GameGlobalInfo.GlobalInfo.selLevelNo] + " / 0";
 			boatmanScore.text =  GameGlobalInfo.GlobalInfo.boatmanKills[GameGlobalInfo.GlobalInfo.selLevelNo] + " / 0";
 		}
@@ -102,8 +102,8 @@ public class PlayerController : MonoBehaviour
 		{
 			swimmanScorePos.transform.position = scorePos1.position;
 			beachmanScorePos.transform.position = scorePos2.position;
-			swimmanScorePos.gameObject.SetActive(true);
-			beachmanScorePos.gameObject.SetActive(true);
+			swimmanScorePos.SetActive(true);
+			beachmanScorePos.SetActive(true);
 			swimmanScore.text =  GameGlobalInfo.GlobalInfo.swimmanKills[GameGlobalInfo.GlobalInfo.selLevelNo] + " / 0";
 			beachmanScore.text =  GameGlobalInfo.GlobalInfo.beachmanKills[GameGlobalInfo.GlobalInfo.selLevelNo] + " / 0";
 		}
@@ -111,20 +111,20 @@ public class PlayerController : MonoBehaviour
 		{
 			swimmanScorePos.transform.position = scorePos1.position;
 			yachtmanScorePos.transform.position = scorePos2.position;
-			swimmanScorePos.gameObject.SetActive(true);
-			yachtmanScorePos.gameObject.SetActive(true);
+			swimmanScorePos.SetActive(true);
+			yachtmanScorePos.SetActive(true);
 			swimmanScore.text =  GameGlobalInfo.GlobalInfo.swimmanKills[GameGlobalInfo.GlobalInfo.selLevelNo] + " / 0";
 			yachtmanScore.text =  GameGlobalInfo.GlobalInfo.yachtmanKills[GameGlobalInfo.GlobalInfo.selLevelNo] + " / 0";
 		}
 		else if(GameGlobalInfo.GlobalInfo.selLevelNo == 3)
 		{
 			yachtmanScorePos.transform.position = scorePos1.position;
-			yachtmanScorePos.gameObject.SetActive(true);
+			yachtmanScorePos.SetActive(true);
 			yachtmanScore.text =  GameGlobalInfo.GlobalInfo.yachtmanKills[GameGlobalInfo.GlobalInfo.selLevelNo] + " / 0";
 		}
 		else
 		{
-			housemanScorePos.gameObject.SetActive(true);
+			housemanScorePos.SetActive(true);
 			housemanScore.text =  GameGlobalInfo.GlobalInfo.housemanKills[GameGlobalInfo.GlobalInfo.selLevelNo] + " / 0";
 		}
 		timeSlider.value = 1;
@@ -236,12 +236,12 @@ public class PlayerController : MonoBehaviour
 				if(Vector3.Dot(dir, this.transform.forward) >= 0.5f)
 				{
 					float distance = Vector3.Distance(objs[i].transform.position, this.transform.position);
-					if(DistanceSee > distance && objs[i].gameObject != null)
+					if(DistanceSee > distance)
 					{
-						dir = (objs[i].transform.position - Camera.main.GetComponent<Camera>().transform.position).normalized;
-						if(Vector3.Dot(dir, Camera.main.GetComponent<Camera>().transform.forward) > -0.5f)
+						dir = (objs[i].transform.position - Camera.main.transform.position).normalized;
+						if(Vector3.Dot(dir, Camera.main.transform.forward) > -0.5f)
 						{
-							screenPos = Camera.main.GetComponent<Camera>().WorldToScreenPoint(objs[i].transform.position);
+							screenPos = Camera.main.WorldToScreenPoint(objs[i].transform.position);
 							// GUI y runs down from the top, so screen y is flipped; the marker
 							// sits centred just above the target's point.
 							GUI.DrawTexture(new Rect(screenPos.x - enemyTargetSize.x/2f, Screen.height - screenPos.y - enemyTargetSize.y, enemyTargetSize.x, enemyTargetSize.y), TargetTexture);

@@ -24,7 +24,6 @@ namespace UnityEngine
 			Engine.objects.Add(this);
 		}
 		
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		// Active only while it and all its parents are.
 		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
