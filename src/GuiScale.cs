@@ -7,7 +7,6 @@ using UnityEngine;
 public class GuiScale : MonoBehaviour 
 {
 	int idx;
-	int fsize;
 	
 	// Use this for initialization
 	void Start () 
@@ -25,8 +24,7 @@ public class GuiScale : MonoBehaviour
 			float newX = textgui.pixelOffset.x * scaleX;
 			float newY = textgui.pixelOffset.y * scaleY;
 			textgui.pixelOffset = new Vector2(newX,newY);
-			fsize = Mathf.FloorToInt(textgui.fontSize*scaleX);
-			textgui.fontSize = fsize;
+			textgui.fontSize = Mathf.FloorToInt(textgui.fontSize*scaleX);
 		}
 	}
 }
