@@ -47,7 +47,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J1_Loading_loads_GamePlay_at_once()
+	public void Loading_loads_GamePlay_at_once()
 	{
 		Load("Loading");
 		Engine.Frame();
@@ -56,7 +56,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J2_Sound_switch_flips_flag_volume_sprite_and_music()
+	public void Sound_switch_flips_flag_volume_sprite_and_music()
 	{
 		Load("MainMenu");
 		Assert.Equal("sound", Get<UIButton>().normalSprite);
@@ -73,7 +73,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J3_Main_menu_buttons()
+	public void Main_menu_buttons()
 	{
 		Load("MainMenu");
 		Tap("ShowExitWin");
@@ -97,7 +97,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J4_GuiScale_scales_insets_and_offsets_and_fonts_by_width_only()
+	public void GuiScale_scales_insets_and_offsets_and_fonts_by_width_only()
 	{
 		Screen.width = 1600;
 		Screen.height = 720;
@@ -109,7 +109,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J5_Level_set_up()
+	public void Level_set_up()
 	{
 		GlobalInfo.currTimes = 5;
 		Play(2);
@@ -128,7 +128,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J6_Stick_drives_turns_and_sprays()
+	public void Stick_drives_turns_and_sprays()
 	{
 		Play(0, 1);
 		Frames(5);
@@ -145,7 +145,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J6_Run_lasts_0_7_s_and_jump_lasts_its_clip()
+	public void Run_lasts_0_7_s_and_jump_lasts_its_clip()
 	{
 		Play(0);
 		// off the level's line of people, so that no catch ends the level
@@ -168,7 +168,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J6_Block_R_on_the_right_pushes_back_and_stops_turning()
+	public void Block_R_on_the_right_pushes_back_and_stops_turning()
 	{
 		Play(3);
 		TouchController.horizontal = 1;
@@ -178,7 +178,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J6_Plane_sets_ground_blocks_jump_and_water_and_leaving_undoes_it()
+	public void Plane_sets_ground_blocks_jump_and_water_and_leaving_undoes_it()
 	{
 		Play(1, 1);
 		Frames(40);
@@ -195,7 +195,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J7_Catch_eats_cries_splashes_counts_and_adds_time()
+	public void Catch_eats_cries_splashes_counts_and_adds_time()
 	{
 		Play(0, 1);
 		Player.timeSlider.value = 0.5f;
@@ -210,7 +210,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J7_Deck_breaks_and_goes_after_0_4_s_and_Building_breaks()
+	public void Deck_breaks_and_goes_after_0_4_s_and_Building_breaks()
 	{
 		Play(2, 1);
 		Frames(35);
@@ -224,7 +224,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J8_Bar_drains_then_fails_with_ad_death_and_Failed_window_3_s_later()
+	public void Bar_drains_then_fails_with_ad_death_and_Failed_window_3_s_later()
 	{
 		Play(0);
 		float before = Player.timeSlider.value;
@@ -245,7 +245,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J9_All_targets_met_end_the_level_and_Congrat_opens_1_s_later()
+	public void All_targets_met_end_the_level_and_Congrat_opens_1_s_later()
 	{
 		Play(0, 1);
 		Frames(55);
@@ -259,7 +259,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J10_Markers_only_on_targets_ahead_within_sight_sized_by_width()
+	public void Markers_only_on_targets_ahead_within_sight_sized_by_width()
 	{
 		Screen.width = 1280;
 		Screen.height = 720;
@@ -277,7 +277,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J11_Pause_resume_exit_prompt_voice_and_reloads()
+	public void Pause_resume_exit_prompt_voice_and_reloads()
 	{
 		Play(0);
 		Engine.keys.Add(KeyCode.Escape);
@@ -308,7 +308,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J12_Number_key_sets_the_level_and_reloads()
+	public void Number_key_sets_the_level_and_reloads()
 	{
 		Play(0);
 		Engine.keys.Add(KeyCode.Alpha3);
@@ -317,7 +317,7 @@ public class GameTests
 	}
 	
 	[Fact]
-	public void J13_Path2_points_and_debug_lines()
+	public void Path2_points_and_debug_lines()
 	{
 		Play(0);
 		Path2 path = Get<Path2>();
